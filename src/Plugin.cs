@@ -20,7 +20,7 @@ namespace BetterBazaar
 		public static ConfigEntry<bool> ItemLimits = CustomConfigFile.Bind("Flags", "Enable Item Limits", false, "Enable the ability to limit lunar item amounts -- WIP NOT WORKING AT MOMENT");
 		public static ConfigEntry<bool> ArtifactKeyCost = CustomConfigFile.Bind("Flags", "Artifact Key Cost", false, "Makes slab cost artifact keys and gives host Artifact Keys to Give amount");
 		public static ConfigEntry<int> ArtifactKeyGivenAmount = CustomConfigFile.Bind("Flags", "Artifact Keys to give", 1, "How many artifact keys to give to the host player if key cost is enabled");
-		public static ConfigEntry<bool> RampingCost = CustomConfigFile.Bind("Flags", "Slab Scaleing Disabled", false, "set to false to disable the ramping cost increase of the slab");
+		public static ConfigEntry<bool> RampingCost = CustomConfigFile.Bind("Flags", "Slab Scaleing Disabled", false, "set to true to disable the ramping cost increase of the slab");
 		public static CharacterBody UseingPlayer;
 		public static string Test;
 
@@ -109,10 +109,6 @@ namespace BetterBazaar
 							Inventory inventory = UseingPlayer.inventory;//grabs the character bodies inventory
 							inventory.GiveItem(self.pickupIndex.itemIndex, 1);//gives the item
 
-							NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>());//network user data for the interacting player
-							// The first buy also awards 2 coins back while still giving the item,
-							// so each player's first buy per reroll ends up costing nothing.
-							user.AwardLunarCoins(2);
 							self.SetHasBeenPurchased(false);
 							// The buyer's id is recorded so their next buy from this pod, before a
 							// reroll, takes the refund branch.
@@ -156,8 +152,6 @@ namespace BetterBazaar
 
 								inventory.SetEquipmentIndex(self.pickupIndex.equipmentIndex);//sets the characterbody's current equipment
 
-								NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>());//network user data for the interacting player
-								user.AwardLunarCoins(2);
 								self.SetHasBeenPurchased(false);
 								self.GetComponent<Storage>().stringTest.Add(Test);
 							}
