@@ -73,7 +73,7 @@ public static class Bazaar
 		target.OnInteractionBegin(player);
 		Inventory inventory = player.GetComponent<Inventory>();
 		ShopTerminalBehavior pod = target.GetComponent<ShopTerminalBehavior>();
-		string items = string.Join(", ", Items.Select(d => d.nameToken + " x" + inventory.GetItemCount(d.itemIndex)));
+		string items = string.Join(", ", Items.Where(d => inventory.GetItemCount(d.itemIndex) > 0).Select(d => d.nameToken + " x" + inventory.GetItemCount(d.itemIndex)));
 		Console.WriteLine($"{player.name} uses {target.name}: {player.GetComponent<NetworkUser>().lunarCoins} coins; items: {items}; equipment: {new PickupIndex(inventory.currentEquipmentIndex)}" + (pod ? $"; pod: {pod.pickupIndex}, {(target.available ? "open" : "closed")}" : ""));
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for the generated hook namespace On.RoR2: a field a hooked method, run with the method's body as orig.
+// Stand-in for the generated hook namespace On.RoR2: one field per hooked method, run with the body as orig.
 using System;
 
 namespace On.RoR2
