@@ -52,7 +52,7 @@ namespace UnityEngine
 		internal bool awake;
 		public GameObject gameObject { get; internal set; }
 		public Transform transform => gameObject.transform;
-		public override string name { get => gameObject.name; set => gameObject.name = value; }
+		public override string name => gameObject.name;
 		public T GetComponent<T>() where T : Component => gameObject.GetComponent<T>();
 		public T GetComponentInParent<T>() where T : Component => gameObject.GetComponent<T>();//the game keeps both on one object
 	}
