@@ -148,7 +148,8 @@ namespace BetterBazaar
 								Inventory inventory = UseingPlayer.inventory;//Grabs the inventory of the characterbody
 								// The old equipment is dropped at the player before the new one is
 								// set, so the swap loses nothing.
-								PickupDropletController.CreatePickupDroplet(new PickupIndex(inventory.currentEquipmentIndex), UseingPlayer.GetComponent<CharacterBody>().transform.position, Vector3.up * 10f);//drops the equipment
+								if (inventory.currentEquipmentIndex != EquipmentIndex.None)
+									PickupDropletController.CreatePickupDroplet(new PickupIndex(inventory.currentEquipmentIndex), UseingPlayer.GetComponent<CharacterBody>().transform.position, Vector3.up * 10f);//drops the equipment
 
 								inventory.SetEquipmentIndex(self.pickupIndex.equipmentIndex);//sets the characterbody's current equipment
 
@@ -223,7 +224,8 @@ namespace BetterBazaar
 				{
 					// The keys go to the first local player's inventory, which is the host's when
 					// this runs there.
-					NetworkUser.readOnlyLocalPlayersList[0].master.inventory.GiveItem(RoR2Content.Items.ArtifactKey.itemIndex, ArtifactKeyGivenAmount.Value);
+					if (NetworkUser.readOnlyLocalPlayersList.Count > 0)//a dedicated server has no host player
+						NetworkUser.readOnlyLocalPlayersList[0].master.inventory.GiveItem(RoR2Content.Items.ArtifactKey.itemIndex, ArtifactKeyGivenAmount.Value);
 					// The slab's cost type is switched before orig runs, so the slab is set up
 					// with artifact keys as its cost.
 					self.gameObject.GetComponent<PurchaseInteraction>().costType = CostTypeIndex.ArtifactShellKillerItem;
@@ -281,17 +283,13 @@ namespace BetterBazaar
 					// enabled.
 					CustomConfigFile.TryGetEntry(new ConfigDefinition("Lunar Limits", ItemCatalog.GetItemDef(item).nameToken), out test);
 
-					// Checks only the current count against the limit, so a single call with a
-					// large count can still go past it.
 					if (inv.GetItemCount(item) < test.Value)
 					{
-						orig(inv, item, count);
+						orig(inv, item, System.Math.Min(count, test.Value - inv.GetItemCount(item)));
 					}
 					else if (inv.GetItemCount(item) >= test.Value)
 					{
-						// The message goes to the player in UseingPlayer, which may not be the
-						// owner of the inventory being given to.
-						DirectMessage.SendDirectMessage("You have reached the limit for " + Language.GetString(ItemCatalog.GetItemDef(item).nameToken), Util.LookUpBodyNetworkUser(UseingPlayer).connectionToClient);//sends the player a direct message telling them they are at the limit
+						DirectMessage.SendDirectMessage("You have reached the limit for " + Language.GetString(ItemCatalog.GetItemDef(item).nameToken), Util.LookUpBodyNetworkUser(inv.GetComponent<CharacterMaster>().GetBody()).connectionToClient);//sends the player a direct message telling them they are at the limit
 					}
 				}
 				else

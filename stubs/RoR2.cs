@@ -81,6 +81,7 @@ namespace RoR2
 	public class CharacterMaster : MonoBehaviour
 	{
 		public Inventory inventory => GetComponent<Inventory>();
+		public CharacterBody GetBody() => GetComponent<CharacterBody>();
 	}
 
 	public class CharacterBody : MonoBehaviour
