@@ -53,7 +53,7 @@ namespace BetterBazaar
 				{
 					// Only pods costing exactly 2 lunar coins get a Storage component; this leaves
 					// the slab and other lunar interactables alone.
-					if (self.GetComponent<PurchaseInteraction>().costType == CostTypeIndex.LunarCoin && self.GetComponentInParent<PurchaseInteraction>().cost == 2)//stops it from running on the recycler
+					if (self.costType == CostTypeIndex.LunarCoin && self.GetComponentInParent<PurchaseInteraction>().cost == 2)//stops it from running on the recycler
 					{
 						// The component is added once, on the first interaction, and then holds
 						// the ids of everyone who bought from this pod.
@@ -73,9 +73,9 @@ namespace BetterBazaar
 			{
 				if (self.GetComponent<PurchaseInteraction>().costType == CostTypeIndex.LunarCoin && self.GetComponentInParent<PurchaseInteraction>().cost == 2)
 				{
-					// An equipment index of -1 means the pickup is an item, so it goes straight
+					// An equipment index of None means the pickup is an item, so it goes straight
 					// into the buyer's inventory.
-					if ((int)self.pickupIndex.pickupDef.equipmentIndex == -1)//checks to see if what the pod is dropping is an item or equipment
+					if (self.pickupIndex.pickupDef.equipmentIndex == EquipmentIndex.None)//checks to see if what the pod is dropping is an item or equipment
 					{
 
 						self.GetComponent<Storage>().antidoublebuy = false;
@@ -84,7 +84,7 @@ namespace BetterBazaar
 							// The buyer is taken from UseingPlayer, which the last
 							// OnInteractionBegin call set, so this relies on that hook having run
 							// just before this drop.
-							if (str == Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>()).Network_id.steamId.ToString())
+							if (str == Util.LookUpBodyNetworkUser(UseingPlayer).Network_id.steamId.ToString())
 							{
 								self.GetComponent<Storage>().antidoublebuy = true;//checks to see if the storage contains the id of the player
 								Debug.Log(Test);
@@ -97,7 +97,7 @@ namespace BetterBazaar
 						}
 						if (self.GetComponent<Storage>().antidoublebuy)//prevents double purchasing
 						{
-							NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>());//network user data for the interacting player
+							NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer);//network user data for the interacting player
 							// A repeat buy by the same player refunds the 2 coins and leaves the
 							// pod open.
 							user.AwardLunarCoins(2);
@@ -119,13 +119,13 @@ namespace BetterBazaar
 					{
 						// When the buyer already holds this equipment, the swap is skipped and
 						// only the coins are returned.
-						if (UseingPlayer.gameObject.GetComponent<CharacterBody>().inventory.GetEquipmentIndex() != self.pickupIndex.equipmentIndex)//stops it from dropping the equipment if the pod will get it again
+						if (UseingPlayer.inventory.GetEquipmentIndex() != self.pickupIndex.equipmentIndex)//stops it from dropping the equipment if the pod will get it again
 						{
 
 							self.GetComponent<Storage>().antidoublebuy = false;
 							foreach (string str in self.GetComponent<Storage>().stringTest)
 							{
-								if (str == Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>()).Network_id.steamId.ToString())
+								if (str == Util.LookUpBodyNetworkUser(UseingPlayer).Network_id.steamId.ToString())
 								{
 									self.GetComponent<Storage>().antidoublebuy = true;//checks to see if the storage contains the id of the player
 								}
@@ -138,7 +138,7 @@ namespace BetterBazaar
 
 							if (self.GetComponent<Storage>().antidoublebuy)//stops double pod renting if given id
 							{
-								NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>());//network user data for the interacting player
+								NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer);//network user data for the interacting player
 								user.AwardLunarCoins(2);
 								self.SetHasBeenPurchased(false);
 								self.GetComponent<Storage>().antidoublebuy = false;
@@ -149,7 +149,7 @@ namespace BetterBazaar
 								// The old equipment is dropped at the player before the new one is
 								// set, so the swap loses nothing.
 								if (inventory.currentEquipmentIndex != EquipmentIndex.None)
-									PickupDropletController.CreatePickupDroplet(new PickupIndex(inventory.currentEquipmentIndex), UseingPlayer.GetComponent<CharacterBody>().transform.position, Vector3.up * 10f);//drops the equipment
+									PickupDropletController.CreatePickupDroplet(new PickupIndex(inventory.currentEquipmentIndex), UseingPlayer.transform.position, Vector3.up * 10f);//drops the equipment
 
 								inventory.SetEquipmentIndex(self.pickupIndex.equipmentIndex);//sets the characterbody's current equipment
 
@@ -159,9 +159,9 @@ namespace BetterBazaar
 						}
 						else
 						{
-							if (UseingPlayer.gameObject.GetComponent<CharacterBody>().inventory.GetEquipmentIndex() == self.pickupIndex.equipmentIndex)
+							if (UseingPlayer.inventory.GetEquipmentIndex() == self.pickupIndex.equipmentIndex)
 							{
-								NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer.gameObject.GetComponent<CharacterBody>());//network user data for the interacting player
+								NetworkUser user = Util.LookUpBodyNetworkUser(UseingPlayer);//network user data for the interacting player
 								self.SetHasBeenPurchased(false);
 								user.AwardLunarCoins(2);
 							}
@@ -228,7 +228,7 @@ namespace BetterBazaar
 						NetworkUser.readOnlyLocalPlayersList[0].master.inventory.GiveItem(RoR2Content.Items.ArtifactKey.itemIndex, ArtifactKeyGivenAmount.Value);
 					// The slab's cost type is switched before orig runs, so the slab is set up
 					// with artifact keys as its cost.
-					self.gameObject.GetComponent<PurchaseInteraction>().costType = CostTypeIndex.ArtifactShellKillerItem;
+					self.costType = CostTypeIndex.ArtifactShellKillerItem;
 					ChatMessage.Send("Welcome to the bazaar you are allowed to buy each pod once per reroll");
 					orig(self);
 				}
@@ -250,7 +250,7 @@ namespace BetterBazaar
 				// at 1 and skips the normal scaling.
 				if (self.name == "LunarRecycler" && RampingCost.Value)
 				{
-					self.gameObject.GetComponent<PurchaseInteraction>().cost = 1;
+					self.cost = 1;
 				}
 				else
 				{
@@ -268,7 +268,7 @@ namespace BetterBazaar
 					{//binds the lunar item defs and makes it user configurable
 						// One limit entry per lunar item, keyed by its name token with a default
 						// of 1; GiveItem looks it up again with the same key.
-						ConfigEntry<int> limit = CustomConfigFile.Bind("Lunar Limits", def.nameToken, 1, "The value specified here is the limit for the above lunar");
+						CustomConfigFile.Bind("Lunar Limits", def.nameToken, 1, "The value specified here is the limit for the above lunar");
 					}
 				}
 			};
