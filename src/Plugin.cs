@@ -22,7 +22,7 @@ namespace BetterBazaar
 		public static ConfigEntry<int> ArtifactKeyGivenAmount = CustomConfigFile.Bind("Flags", "Artifact Keys to give", 1, "How many artifact keys to give to the host player if key cost is enabled");
 		public static ConfigEntry<bool> RampingCost = CustomConfigFile.Bind("Flags", "Slab Scaleing Disabled", false, "set to true to disable the ramping cost increase of the slab");
 		public static CharacterBody UseingPlayer;
-		public static string Test;
+		public static string UserSteamId;
 
 		public void Awake()
 		{
@@ -42,7 +42,7 @@ namespace BetterBazaar
 
 			On.RoR2.PurchaseInteraction.OnInteractionBegin += (orig, self, activator) =>
 			{
-				Test = Util.LookUpBodyNetworkUser(activator.gameObject.GetComponent<CharacterBody>()).Network_id.steamId.ToString(); //SteamID of the character body of the interacting player
+				UserSteamId = Util.LookUpBodyNetworkUser(activator.gameObject.GetComponent<CharacterBody>()).Network_id.steamId.ToString(); //SteamID of the character body of the interacting player
 				UseingPlayer = activator.gameObject.GetComponent<CharacterBody>();//character body for the interacting player
 				
 				if (self.gameObject.GetComponent<Storage>())
@@ -79,7 +79,7 @@ namespace BetterBazaar
 					{
 
 						self.GetComponent<Storage>().antidoublebuy = false;
-						foreach (string str in self.GetComponent<Storage>().stringTest)
+						foreach (string str in self.GetComponent<Storage>().buyerSteamIds)
 						{
 							// The buyer is taken from UseingPlayer, which the last
 							// OnInteractionBegin call set, so this relies on that hook having run
@@ -87,7 +87,7 @@ namespace BetterBazaar
 							if (str == Util.LookUpBodyNetworkUser(UseingPlayer).Network_id.steamId.ToString())
 							{
 								self.GetComponent<Storage>().antidoublebuy = true;//checks to see if the storage contains the id of the player
-								Debug.Log(Test);
+								Debug.Log(UserSteamId);
 							}
 							else
 							{
@@ -112,7 +112,7 @@ namespace BetterBazaar
 							self.SetHasBeenPurchased(false);
 							// The buyer's id is recorded so their next buy from this pod, before a
 							// reroll, takes the refund branch.
-							self.GetComponent<Storage>().stringTest.Add(Test);
+							self.GetComponent<Storage>().buyerSteamIds.Add(UserSteamId);
 						}
 						
 					}else//the pickup is an equipment
@@ -123,7 +123,7 @@ namespace BetterBazaar
 						{
 
 							self.GetComponent<Storage>().antidoublebuy = false;
-							foreach (string str in self.GetComponent<Storage>().stringTest)
+							foreach (string str in self.GetComponent<Storage>().buyerSteamIds)
 							{
 								if (str == Util.LookUpBodyNetworkUser(UseingPlayer).Network_id.steamId.ToString())
 								{
@@ -154,7 +154,7 @@ namespace BetterBazaar
 								inventory.SetEquipmentIndex(self.pickupIndex.equipmentIndex);//sets the characterbody's current equipment
 
 								self.SetHasBeenPurchased(false);
-								self.GetComponent<Storage>().stringTest.Add(Test);
+								self.GetComponent<Storage>().buyerSteamIds.Add(UserSteamId);
 							}
 						}
 						else
@@ -209,7 +209,7 @@ namespace BetterBazaar
 				{
 					// A reroll clears the recorded ids so every player can buy once from the new
 					// pickup.
-					self.gameObject.GetComponent<Storage>().stringTest.Clear();//lets you buy from newly generated pods
+					self.gameObject.GetComponent<Storage>().buyerSteamIds.Clear();//lets you buy from newly generated pods
 					orig(self);
 				}
 				else
@@ -275,19 +275,19 @@ namespace BetterBazaar
 
 			On.RoR2.Inventory.GiveItem_ItemIndex_int += (orig, inv, item, count) =>//limits the lunar items
 			{
-				ConfigEntry<int> test;//placeholder for test entry
+				ConfigEntry<int> limitEntry;//placeholder for the limit entry
 
 				if (ItemCatalog.GetItemDef(item).tier == ItemTier.Lunar && ItemLimits.Value)//checks to see if the item is lunar and checks if item limits are enabled
 				{
 					// The lookup only finds an entry if SetItemDefs bound it while limits were
 					// enabled.
-					CustomConfigFile.TryGetEntry(new ConfigDefinition("Lunar Limits", ItemCatalog.GetItemDef(item).nameToken), out test);
+					CustomConfigFile.TryGetEntry(new ConfigDefinition("Lunar Limits", ItemCatalog.GetItemDef(item).nameToken), out limitEntry);
 
-					if (inv.GetItemCount(item) < test.Value)
+					if (inv.GetItemCount(item) < limitEntry.Value)
 					{
-						orig(inv, item, System.Math.Min(count, test.Value - inv.GetItemCount(item)));
+						orig(inv, item, System.Math.Min(count, limitEntry.Value - inv.GetItemCount(item)));
 					}
-					else if (inv.GetItemCount(item) >= test.Value)
+					else if (inv.GetItemCount(item) >= limitEntry.Value)
 					{
 						DirectMessage.SendDirectMessage("You have reached the limit for " + Language.GetString(ItemCatalog.GetItemDef(item).nameToken), Util.LookUpBodyNetworkUser(inv.GetComponent<CharacterMaster>().GetBody()).connectionToClient);//sends the player a direct message telling them they are at the limit
 					}
@@ -304,13 +304,13 @@ namespace BetterBazaar
 	public class Storage : MonoBehaviour
 	{
 		/// <summary>
-		/// Reset before each check and set when the buyer's id is already in stringTest.
+		/// Reset before each check and set when the buyer's id is already in buyerSteamIds.
 		/// </summary>
 		public bool antidoublebuy = false;//anti double purchase bool
 		/// <summary>
 		/// Holds the ids of players who bought from this pod since its last reroll; it is emptied
 		/// in GenerateNewPickupServer.
 		/// </summary>
-		public System.Collections.Generic.List<string> stringTest = new System.Collections.Generic.List<string>();//storage for steamid
+		public System.Collections.Generic.List<string> buyerSteamIds = new System.Collections.Generic.List<string>();//storage for steamid
 	}
 }
