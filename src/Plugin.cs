@@ -20,7 +20,7 @@ namespace BetterBazaar
 		public static ConfigEntry<bool> ItemLimits = CustomConfigFile.Bind("Flags", "Enable Item Limits", false, "Enable the ability to limit lunar item amounts -- WIP NOT WORKING AT MOMENT");
 		public static ConfigEntry<bool> ArtifactKeyCost = CustomConfigFile.Bind("Flags", "Artifact Key Cost", false, "Makes slab cost artifact keys and gives host Artifact Keys to Give amount");
 		public static ConfigEntry<int> ArtifactKeyGivenAmount = CustomConfigFile.Bind("Flags", "Artifact Keys to give", 1, "How many artifact keys to give to the host player if key cost is enabled");
-		public static ConfigEntry<bool> RampingCost = CustomConfigFile.Bind("Flags", "Slab Scaleing Disabled", false, "set to true to disable the ramping cost increase of the slab");
+		public static ConfigEntry<bool> RampingCostDisabled = CustomConfigFile.Bind("Flags", "Slab Scaleing Disabled", false, "set to true to disable the ramping cost increase of the slab");
 		public static CharacterBody UseingPlayer;
 		public static string UserSteamId;
 
@@ -190,7 +190,7 @@ namespace BetterBazaar
 				}
 			};
 
-			On.RoR2.EntityLogic.Counter.Add += (orig, self, Add) =>
+			On.RoR2.EntityLogic.Counter.Add += (orig, self, valueToAdd) =>
 			{
 				// Skipping the counter on the LunarRecycler keeps slab uses from adding toward the
 				// counter's threshold.
@@ -198,7 +198,7 @@ namespace BetterBazaar
 				{ }
 				else
 				{
-					orig(self, Add);//prevents the counter that triggers the electric clouds from adding in lunar recycler
+					orig(self, valueToAdd);//prevents the counter that triggers the electric clouds from adding in lunar recycler
 				}
 			};
 
@@ -244,17 +244,17 @@ namespace BetterBazaar
 
 			};
 
-			On.RoR2.PurchaseInteraction.ScaleCost += (orig, self, ScaleCost) =>//scales the coint cost
+			On.RoR2.PurchaseInteraction.ScaleCost += (orig, self, scalar) =>//scales the coint cost
 			{
 				// Although the option is named "disabled", setting it to true pins the slab's cost
 				// at 1 and skips the normal scaling.
-				if (self.name == "LunarRecycler" && RampingCost.Value)
+				if (self.name == "LunarRecycler" && RampingCostDisabled.Value)
 				{
 					self.cost = 1;
 				}
 				else
 				{
-					orig(self, ScaleCost);
+					orig(self, scalar);
 				}
 			};
 

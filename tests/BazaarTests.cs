@@ -114,9 +114,9 @@ public class BazaarTests
 		Interactor buyer = Player();
 		slab.OnInteractionBegin(buyer);
 		Assert.Equal(2, slab.cost);
-		RampingCost.Value = true;
+		RampingCostDisabled.Value = true;
 		slab.OnInteractionBegin(buyer);
-		RampingCost.Value = false;
+		RampingCostDisabled.Value = false;
 		Assert.Equal(1, slab.cost);
 	}
 
